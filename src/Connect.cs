@@ -111,7 +111,7 @@ namespace ReplaceReflectorCode
 		/// <seealso class='Exec' />
 		public void QueryStatus(string commandName, vsCommandStatusTextWanted neededText, ref vsCommandStatus status, ref object commandText)
 		{
-			if(commandName == "ReplaceReflectorCode.Connect.ReplaceReflectorCode")
+			if(commandName == "ReplaceReflectorCode.Connect.ReplaceMethodWithProperty")
 			status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported|vsCommandStatus.vsCommandStatusEnabled;
 			status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported|vsCommandStatus.vsCommandStatusEnabled;
 		}
