@@ -19,5 +19,10 @@ namespace Demo
         {
             this.count = 0;
         }
+
+        public void set_Count(int value)
+        {
+            this.count = value;
+        }
     }
 }

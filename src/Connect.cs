@@ -178,6 +178,16 @@ namespace ReplaceReflectorCode
 			
 			if(IsProperty(oldText))
 			{
+				string accessor = "get";
+				if(oldText.IndexOf("set_") >=0)
+				{
+					// Turns a header such as "public void set_Count(int value)" into "public int Count",
+					// the type taken from the parameter, with a set accessor.
+					accessor = "set";
+					int open = oldText.IndexOf("("), close = oldText.IndexOf(")", open);
+					string type = oldText.Substring(open + 1, oldText.LastIndexOf(" ", close) - open - 1);
+					oldText = oldText.Remove(open, close - open + 1).Replace("void ", type + " ");
+				}
 				// Turns a header such as "public int get_Count()" into "public int Count".
 				oldText = oldText.Replace("get_", "");
 				oldText = oldText.Replace("set_", "");
@@ -187,7 +197,7 @@ namespace ReplaceReflectorCode
 				// brace.
 				oldText = point.GetLines(i,i = i+1);
 				sb.Append(oldText + Environment.NewLine);
-				sb.Append(GetIndent(s) + "get" + Environment.NewLine);
+				sb.Append(GetIndent(s) + accessor + Environment.NewLine);
 				sb.Append(GetIndent(s) + "{" + Environment.NewLine);
 				// Stops before the end line, so the method's own closing brace is dropped and
 				// replaced by the accessor and property braces appended below.

@@ -98,6 +98,10 @@ namespace ReplaceReflectorCode.Tests
 			string property = "        public int Count\n        {\n            get\n            {\n            return this.count;\n            }\n        }\n";
 			Assert.Equal(property + "\n        /*        \npublic int get_Count()\n        {\n            return this.count;\n        }\n        */", Lines(host, 7, 20));
 			Assert.Equal(property, Clipboard.GetText());
+
+			// A setter gets the parameter's type and a set accessor.
+			Assert.True(Exec(Load(new _DTE(Sample, "CSharp", 24))));
+			Assert.Equal(property.Replace("get", "set").Replace("return this.count", "this.count = value"), Clipboard.GetText());
 		}
 
 		[Fact]
