@@ -164,7 +164,7 @@ namespace ReplaceReflectorCode
 		private void ReplaceFunctionWithProperty(TextSelection ts, CodeFunction codeFunction)
 		{
 			int i = 0;
-			int s;
+			int column;
 			StringBuilder sb = new StringBuilder();
 			
 			EditPoint point = codeFunction.GetStartPoint(vsCMPart.vsCMPartHeader).CreateEditPoint();
@@ -172,9 +172,9 @@ namespace ReplaceReflectorCode
 			// The end line is exclusive, so this reads only the header line, and i moves on to the
 			// following line.
 			string oldText = point.GetLines(i,i = i+1);
-			// DisplayColumn is 1-based, which is why closing lines below use s - 1 spaces to line
+			// DisplayColumn is 1-based, which is why closing lines below use column - 1 spaces to line
 			// up with the header.
-			s = point.DisplayColumn;
+			column = point.DisplayColumn;
 			
 			if(IsProperty(oldText))
 			{
@@ -197,8 +197,8 @@ namespace ReplaceReflectorCode
 				// brace.
 				oldText = point.GetLines(i,i = i+1);
 				sb.Append(oldText + Environment.NewLine);
-				sb.Append(GetIndent(s) + accessor + Environment.NewLine);
-				sb.Append(GetIndent(s) + "{" + Environment.NewLine);
+				sb.Append(GetIndent(column) + accessor + Environment.NewLine);
+				sb.Append(GetIndent(column) + "{" + Environment.NewLine);
 				// Stops before the end line, so the method's own closing brace is dropped and
 				// replaced by the accessor and property braces appended below.
 				for(;i<codeFunction.EndPoint.Line;i++)
@@ -207,8 +207,8 @@ namespace ReplaceReflectorCode
 					sb.Append(oldText + Environment.NewLine);
 					System.Diagnostics.Debug.WriteLine(oldText);
 				}
-				sb.Append(GetIndent(s) + "}" + Environment.NewLine);
-				sb.Append(new string(' ', s -1) + "}" + Environment.NewLine);
+				sb.Append(GetIndent(column) + "}" + Environment.NewLine);
+				sb.Append(new string(' ', column -1) + "}" + Environment.NewLine);
 				
 			}
 			else if(IsEvent(oldText))
@@ -223,19 +223,19 @@ namespace ReplaceReflectorCode
 					index = oldText.IndexOf("remove_");
 					index +=7;
 				}
-				// With "void add_Click(EventHandler value)" this gives eventName "Click" and s1
+				// With "void add_Click(EventHandler value)" this gives eventName "Click" and eventType
 				// "EventHandler". A missing "(" or a missing space after the type makes Substring
 				// throw, which reaches the message box in Execute.
 				int end = oldText.IndexOf("(",index);
 				string eventName = oldText.Substring(index,end-index);
 				index = end + 1;
 				end = oldText.IndexOf(" ",index);
-				string s1;
-				s1 = oldText.Substring(index, end - index);
-				// Needs s of at least 3, otherwise the string constructor throws on a negative
+				string eventType;
+				eventType = oldText.Substring(index, end - index);
+				// Needs column of at least 3, otherwise the string constructor throws on a negative
 				// count.
-				sb.Append(new string(' ', s - 3) + "public event ");
-				sb.Append(s1);
+				sb.Append(new string(' ', column - 3) + "public event ");
+				sb.Append(eventType);
 				sb.Append(" ");
 				sb.Append(eventName);
 				sb.Append(";");				
@@ -251,11 +251,11 @@ namespace ReplaceReflectorCode
 			point.Insert(sb.ToString());
 			point = codeFunction.EndPoint.CreateEditPoint();
 			point.Insert(Environment.NewLine);
-			point.Insert(new string(' ', s - 1) + "*/");
+			point.Insert(new string(' ', column - 1) + "*/");
 			point = codeFunction.StartPoint.CreateEditPoint();
 			point.Insert(Environment.NewLine);
 			point.LineUp(1);
-			point.Insert(new string(' ', s - 1) + "/*");
+			point.Insert(new string(' ', column - 1) + "/*");
 			System.Diagnostics.Debug.WriteLine("Copied");
 		}
 		private void ReplaceWithEvent(TextSelection ts, CodeFunction codeFunction)
