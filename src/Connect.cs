@@ -4,7 +4,6 @@ using EnvDTE;
 using Extensibility;
 using Microsoft.Office.Core;
 using System.Windows.Forms;
-using System.Drawing.Printing;
 using System.Text;
 
 namespace ReplaceReflectorCode
@@ -62,7 +61,7 @@ namespace ReplaceReflectorCode
 
 					CommandBar codeWindow = commandBars["Code Window"];
 					// Position 1 puts the button at the top of the code editor's context menu.
-					CommandBarControl commandBarControl = command.AddControl(codeWindow, 1);
+					command.AddControl(codeWindow, 1);
 				}
 				catch(Exception e)
 				{
